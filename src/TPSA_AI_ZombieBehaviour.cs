@@ -179,6 +179,11 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 					{
 						this.isAttacking = false;
 					}
+					// The bite lands once a swing, through Attack, while the target is within reach.
+					if (this.isAttacking && !this.hitPlayer && Vector3.Distance(this.AttackTarget.position, this.SelfTransform.position) <= this.AttackDistance)
+					{
+						this.Attack(this.AttackTarget.gameObject);
+					}
 					// The Attack bool is still set only on the first frame in this state, so the
 					// sound plays once per swing.
 					if (this.HitAudio != null && this.animator.GetBool("Attack"))

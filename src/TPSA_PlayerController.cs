@@ -674,9 +674,8 @@ public class TPSA_PlayerController : MonoBehaviour
 	}
 		
 	Vector3 GetTargetPosition() {
-		// Adds the same 1.8 offset to all three axes of the aim target, so the target point moves
-		// diagonally as well as upwards.
-		Vector3 transformTarget = new Vector3(PCamera.AimTarget.position.x + 1.8f, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z + 1.8f);
+		// Raises the aim target by 1.8 in y only, so the target point stays above the aimed point.
+		Vector3 transformTarget = new Vector3(PCamera.AimTarget.position.x, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z);
 		return transformTarget;
 	}
 		
@@ -766,6 +765,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		// JumpOver or StepUp when the middle is clear, and JumpWall when only the top is clear.
 		if (Physics.Raycast (pDown2, PTransform.forward, out hit, reachDistance)) {
 			if (hit.collider == null) { return false; }
+			Vector3 lowNormal = hit.normal;
 
 			TPSA_JumpObject obj = hit.transform.GetComponent<TPSA_JumpObject> ();
 			if (obj == null) { return false; }
@@ -785,19 +785,19 @@ public class TPSA_PlayerController : MonoBehaviour
 				bool middleTopCheck = Physics.Raycast (pMiddle2, PTransform.forward, out hit, reachDistance);
 				if (!middleTopCheck && jumpType == "JumpOver") {
 					jumpHeight += 0.8f;
-					// The middle ray missed here, so hit still holds the low ray's result, and the
-					// facing comes from the low hit's normal.
-					PTransform.forward = -hit.normal;
+					// A missed ray leaves hit at its default, so the facing comes from the low ray's
+					// normal, kept above.
+					PTransform.forward = -lowNormal;
 					return true;
 				} else if (!middleTopCheck && jumpType == "StepUp") {
 					jumpHeight += 0.2f;
-					PTransform.forward = -hit.normal;
+					PTransform.forward = -lowNormal;
 					return true;
 				}
 							
 				bool upTopCheck = Physics.Raycast (pTop2, PTransform.forward, out hit, reachDistance);
 				if(!upTopCheck && middleTopCheck && jumpType == "JumpWall"){
-					PTransform.forward = -hit.normal;
+					PTransform.forward = -lowNormal;
 					return true;
 				}
 			}

@@ -1,0 +1,4 @@
+public class TPSA_BulletType
+{
+	public enum Type { Melee, Grenade, Pistol, Rifle }
+}

@@ -1,0 +1,4 @@
+public class TPSA_Jump
+{
+	public enum Type { JumpOver, StepUp, JumpWall }
+}

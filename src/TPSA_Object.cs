@@ -1,0 +1,4 @@
+public class TPSA_Object
+{
+	public enum Type { Weapon, BulletBox }
+}

@@ -1,0 +1,4 @@
+public class TPSA_PickPosition
+{
+	public enum Position { Down, Middle, Up }
+}
