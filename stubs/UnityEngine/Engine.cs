@@ -258,7 +258,6 @@ namespace UnityEngine
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
 		public static Touch[] touches => touchList.ToArray();
-		public static int touchCount => touchList.Count;
 
 		internal static void Clear()
 		{

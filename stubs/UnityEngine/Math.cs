@@ -11,15 +11,12 @@ namespace UnityEngine
 		public static Vector2 zero => new Vector2(0, 0);
 		public float magnitude => Mathf.Sqrt(x * x + y * y);
 		public Vector2 normalized => magnitude > 1e-5f ? new Vector2(x / magnitude, y / magnitude) : zero;
-		public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-		public override string ToString() => string.Format("({0:F1}, {1:F1})", x, y);
 	}
 
 	public struct Vector3
 	{
 		public float x, y, z;
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-		public Vector3(float x, float y) : this(x, y, 0) { }
 		public static Vector3 zero => new Vector3(0, 0, 0);
 		public static Vector3 one => new Vector3(1, 1, 1);
 		public static Vector3 up => new Vector3(0, 1, 0);
@@ -171,7 +168,6 @@ namespace UnityEngine
 	{
 		public Vector3 origin, direction;
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; this.direction = direction.normalized; }
-		public Vector3 GetPoint(float distance) => origin + direction * distance;
 	}
 
 	public struct Bounds
