@@ -131,6 +131,8 @@ public static class Host
 		return "finger on " + a[1] + " at " + x + " " + y;
 	}
 
+	static string Enemy(Component enemy, float life, bool dead) => " " + enemy.name + " " + enemy.transform.position + " life " + life + (dead ? " dead" : "");
+
 	static string State()
 	{
 		StringBuilder s = new StringBuilder("scene " + Application.loadedLevelName);
@@ -149,8 +151,8 @@ public static class Host
 			soldier[] soldiers = UnityEngine.Object.FindObjectsOfType<soldier>();
 			int alive = zombies.Count(z => !z.IsDead) + soldiers.Count(z => !z.IsDead);
 			s.Append("\nenemies alive " + alive + " killed " + GAMEStates.killedEnimies + ":");
-			foreach (TPSA_AI_ZombieBehaviour z in zombies) { s.Append(" " + z.name + " " + z.transform.position + " life " + z.Life + (z.IsDead ? " dead" : "")); }
-			foreach (soldier z in soldiers) { s.Append(" " + z.name + " " + z.transform.position + " life " + z.Life + (z.IsDead ? " dead" : "")); }
+			foreach (TPSA_AI_ZombieBehaviour z in zombies) { s.Append(Enemy(z, z.Life, z.IsDead)); }
+			foreach (soldier z in soldiers) { s.Append(Enemy(z, z.Life, z.IsDead)); }
 		}
 		s.Append("\nopl " + PlayerPrefs.GetInt("opl"));
 		if (Application.openedURL != null) { s.Append("\nurl " + Application.openedURL); }

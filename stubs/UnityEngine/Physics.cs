@@ -82,7 +82,8 @@ namespace UnityEngine
 			Vector3 r = new Vector3(radius, radius, radius);
 			Vector3 min = new Vector3(Mathf.Min(start.x, end.x), Mathf.Min(start.y, end.y), Mathf.Min(start.z, end.z)) - r;
 			Vector3 max = new Vector3(Mathf.Max(start.x, end.x), Mathf.Max(start.y, end.y), Mathf.Max(start.z, end.z)) + r;
-			return Colliders().Any(c => (layerMask & (1 << c.gameObject.layer)) != 0 && Enumerable.Range(0, 3).All(i => c.bounds.min[i] <= max[i] && c.bounds.max[i] >= min[i]));
+			return Colliders().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0).Select(c => c.bounds)
+				.Any(b => Enumerable.Range(0, 3).All(i => b.min[i] <= max[i] && b.max[i] >= min[i]));
 		}
 
 		public static Collider[] OverlapSphere(Vector3 position, float radius)
@@ -90,7 +91,8 @@ namespace UnityEngine
 			return Colliders().Where(c =>
 			{
 				Vector3 p = position;
-				for (int i = 0; i < 3; i++) { p[i] = Mathf.Clamp(p[i], c.bounds.min[i], c.bounds.max[i]); }
+				Bounds b = c.bounds;
+				for (int i = 0; i < 3; i++) { p[i] = Mathf.Clamp(p[i], b.min[i], b.max[i]); }
 				return Vector3.Distance(p, position) <= radius;
 			}).ToArray();
 		}
