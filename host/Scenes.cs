@@ -122,7 +122,7 @@ public static class Scenes
 		return pick;
 	}
 
-	static void Zombie(string name, Vector3 position, Transform target)
+	static TPSA_AI_ZombieBehaviour Zombie(string name, Vector3 position, Transform target)
 	{
 		GameObject z = Make(name, position);
 		z.tag = "Enemy";
@@ -144,6 +144,14 @@ public static class Scenes
 		GameObject head = Make(name + "_head", new Vector3(0, 1.7f, 0), z.transform);
 		head.AddComponent<TPSA_AI_Eyes>();
 		head.AddComponent<TPSA_AI_Ears>();
+		return zombie;
+	}
+
+	static void JumpObject(string name, Vector3 position, Vector3 size, TPSA_Jump.Type type)
+	{
+		GameObject g = Make(name, position);
+		Box(g, Vector3.zero, size);
+		g.AddComponent<TPSA_JumpObject>().JumpType = type;
 	}
 
 	/// <summary>One layout for Level1 to Level10.</summary>
@@ -236,9 +244,13 @@ public static class Scenes
 		pc.weponchange = Control(20, 380, 80, 80);
 		Player = pc;
 
-		// The enemies: two zombies ahead and a soldier to the left.
+		// The enemies: two zombies ahead, the second tougher and with a metal helmet, and a soldier to the left.
 		Zombie("zombie1", new Vector3(0, 0, 14), player.transform);
-		Zombie("zombie2", new Vector3(12, 0, 24), player.transform);
+		TPSA_AI_ZombieBehaviour armoured = Zombie("zombie2", new Vector3(12, 0, 24), player.transform);
+		armoured.Life = 150;
+		GameObject helmet = Make("zombie2_helmet", new Vector3(0, 1.925f, 0), armoured.transform);
+		helmet.tag = "Metal";
+		armoured.Colliders = new Collider[] { armoured.Colliders[0], Box(helmet, Vector3.zero, new Vector3(0.4f, 0.25f, 0.4f)) };
 		GameObject soldierObject = Make("soldier", new Vector3(-5, 0, 0));
 		Box(soldierObject, new Vector3(0, 0.9f, 0), new Vector3(0.6f, 1.8f, 0.6f));
 		soldierObject.AddComponent<Animation>();
@@ -250,15 +262,15 @@ public static class Scenes
 		soldierObject.transform.GetChild(2).gameObject.SetActive(false);
 		states.tootalenemykill = 3;
 
-		// Pickups to the right, a jump object and a cover wall ahead.
+		// Pickups to the right, a jump object of each kind ahead to the left, and a cover wall ahead.
 		Pickup("weaponpickup", new Vector3(3, 0, 0), TPSA_Object.Type.Weapon).WeaponId = 2;
 		TPSA_PickObject box = Pickup("bulletbox", new Vector3(3, 0, -3), TPSA_Object.Type.BulletBox);
 		box.PickPosition = TPSA_PickPosition.Position.Middle;
 		box.Quantity = 2;
 		box.BulletType = TPSA_BulletType.Type.Rifle;
-		GameObject jump = Make("jumpobject", new Vector3(-3, 0.5f, 6));
-		Box(jump, Vector3.zero, new Vector3(2, 1, 0.4f));
-		jump.AddComponent<TPSA_JumpObject>().JumpType = TPSA_Jump.Type.JumpOver;
+		JumpObject("jumpobject", new Vector3(-3, 0.5f, 6), new Vector3(2, 1, 0.4f), TPSA_Jump.Type.JumpOver);
+		JumpObject("stepup", new Vector3(-7, 0.4f, 6), new Vector3(2, 0.8f, 2), TPSA_Jump.Type.StepUp);
+		JumpObject("jumpwall", new Vector3(-11, 1.25f, 6), new Vector3(2, 2.5f, 0.4f), TPSA_Jump.Type.JumpWall);
 		Box(Make("wall", new Vector3(4, 1.25f, 8)), Vector3.zero, new Vector3(3, 2.5f, 0.5f));
 	}
 }

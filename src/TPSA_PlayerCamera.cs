@@ -24,8 +24,8 @@ public class TPSA_PlayerCamera : MonoBehaviour
 	public float AimRange = 100;
 
 	void Update() {
-		// A dead player is either flagged through CanControll or deactivated.
-		if (!CanControll || !Player.gameObject.activeSelf) { return; }
+		// A dead player is either flagged through CanControll or deactivated; a paused level takes no mouse.
+		if (!CanControll || !Player.gameObject.activeSelf || GAMEStates.ispauseActive) { return; }
 		AimX -= Input.GetAxis ("Mouse X") * Sensitivity;
 		AimY = Mathf.Clamp (AimY - Input.GetAxis ("Mouse Y") * Sensitivity, MinY, MaxY);
 	}

@@ -665,7 +665,7 @@ public class TPSA_PlayerController : MonoBehaviour
 			if (Physics.Raycast (startpos, dir, out hit, dist)) {
 				PredictionLine.SetPosition (i, hit.point);
 				//check if the raycast has hit something, and then chop off the remainder of the line renderer
-				PredictionLine.SetVertexCount (i);
+				PredictionLine.SetVertexCount (i + 1);
 				break;
 			}
 			startpos = lastPos;

@@ -46,16 +46,16 @@ public class ActionTests
 		Game.Frames(1);
 		Assert.False(Vector3.Distance(-Vector3.forward, Game.Player.transform.forward) < 0.001f);
 
-		Game.Start(1);
-		Game.Frames(1);
-		Transform wall = Game.Find("jumpobject").transform;
-		wall.GetComponent<TPSA_JumpObject>().JumpType = TPSA_Jump.Type.JumpWall;
-		wall.position = new Vector3(-3, 1.25f, 6);
-		wall.localScale = new Vector3(1, 2.5f, 1);
-		Game.Place(-3, 6.9f, 160);
-		Game.Press(KeyCode.E);
-		Assert.True(Game.Anim.GetBool("JumpWall"));
-		Assert.True(Vector3.Distance(-Vector3.forward, Game.Player.transform.forward) < 0.001f);
+		foreach (string type in new[] { "StepUp", "JumpWall" })
+		{
+			Game.Start(1);
+			Game.Frames(1);
+			Transform obstacle = Game.Find(type.ToLower()).transform;
+			Game.Place(obstacle.position.x, obstacle.position.z - obstacle.GetComponent<BoxCollider>().size.z / 2 - 0.7f, 20);
+			Game.Press(KeyCode.E);
+			Assert.True(Game.Anim.GetBool(type));
+			Assert.True(Vector3.Distance(Vector3.forward, Game.Player.transform.forward) < 0.001f);
+		}
 	}
 
 	[Fact]

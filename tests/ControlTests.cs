@@ -47,7 +47,7 @@ public class ControlTests
 	}
 
 	[Fact]
-	public void CameraStaysBehindComesCloserOnAimAndStopsWithThePlayerDead()
+	public void CameraStaysBehindComesCloserOnAimAndStopsWhilePausedOrWithThePlayerDead()
 	{
 		Game.Start(1);
 		Game.Frames(1);
@@ -57,6 +57,12 @@ public class ControlTests
 		Assert.True(Vector3.Distance(behind, cam.transform.position) < 0.01f);
 		Game.Run("hold Fire2", "frames 1");
 		Assert.Equal(1.5f, Vector3.Distance(cam.LookAt.position, cam.transform.position), 3);
+		float yaw = Game.Player.transform.eulerAngles.y;
+		Game.Run("click pause", "axis Mouse X 1", "frames 30", "axis Mouse X 0", "click resume", "frames 1");
+		Assert.Equal(yaw, Game.Player.transform.eulerAngles.y, 3);
+		Assert.Equal(yaw, cam.transform.eulerAngles.y, 3);
+		Game.Run("axis Mouse X 1", "frames 5", "axis Mouse X 0");
+		Assert.NotEqual(yaw, Game.Player.transform.eulerAngles.y, 3);
 		Game.Player.Health = 0;
 		Game.Frames(1);
 		float aimX = cam.AimX;

@@ -107,6 +107,7 @@ public class WeaponTests
 		GameObject grenade = Game.Find("grenade");
 		Vector3 landed = grenade.transform.position;
 		Assert.Equal(line.positions[line.positions.Length - 1].z, landed.z, 0);
+		Assert.Equal(0f, line.positions[line.positions.Length - 1].y, 3);
 		Assert.Equal(60f, zombie.Life);
 		Game.Run("free Fire1", "frames 60");
 		Assert.True(zombie.IsDead);

@@ -71,28 +71,27 @@ public class ZombieTests
 		Game.Frames(1);
 		TPSA_AI_ZombieBehaviour zombie = Zombie();
 		Animator animator = zombie.GetComponent<Animator>();
-		zombie.Life = 300;
 		zombie.ReceiveDamage(Shot(zombie, 50));
-		Assert.Equal(250f, zombie.Life);
+		Assert.Equal(10f, zombie.Life);
 		Assert.True(animator.GetBool("GetHit"));
 		Assert.True(animator.GetFloat("Hit_x") > 0.8f);
-		Assert.False(animator.GetBool("Block"));
+		Assert.True(animator.GetBool("Wounded"));
 		Game.Run("anim zombie1 Hit 2 0.1", "frames 1", "anim zombie1 Idle 2 0");
 		Assert.True(animator.GetBool("Scream"));
 		Assert.Equal(TPSA_AI_ZombieBehaviour.Status.Following, zombie.status);
-		zombie.ReceiveDamage(Shot(zombie, 50));
+
+		zombie = Zombie("zombie2");
+		animator = zombie.GetComponent<Animator>();
+		Game.Place(12, 21, 0);
+		Game.Run("frames 3", "hold Fire2", "frames 1", "hold Fire1", "frames 1", "free Fire1");
+		Assert.Equal(125f, zombie.Life);
 		Assert.True(animator.GetBool("Block"));
 		Game.Frames(601);
 		Assert.False(animator.GetBool("Block"));
-
-		zombie.Colliders[0].tag = "Metal";
-		zombie.ReceiveDamage(Shot(zombie, 50));
-		Assert.Equal(200f, zombie.Life);
-		zombie.Colliders[0].tag = "Untagged";
-		zombie.Life = 120;
-		zombie.ReceiveDamage(Shot(zombie, 50));
-		zombie.ReceiveDamage(Shot(zombie, 50));
-		Assert.Equal(70f, zombie.Life);
+		Game.Run("axis Mouse Y 1.4", "frames 1", "axis Mouse Y 0", "hold Fire1", "frames 1", "free Fire1");
+		Assert.Equal(125f, zombie.Life);
+		Game.Run("axis Mouse Y -1.4", "frames 1", "axis Mouse Y 0", "frames 5", "hold Fire1", "frames 1", "free Fire1");
+		Assert.Equal(100f, zombie.Life);
 		Assert.True(animator.GetBool("Wounded"));
 		Game.Frames(15 * 60 + 1);
 		Assert.True(animator.GetBool("Recovered"));
@@ -103,7 +102,9 @@ public class ZombieTests
 	{
 		Game.Start(1);
 		Game.Frames(1);
-		foreach (string name in new[] { "zombie1", "zombie2" })
+		Zombie("zombie2").ReceiveDamage(Shot(Zombie("zombie2"), 100));
+		Game.Run("frames 901", "anim zombie2 Wounded 0 0", "frames 1");
+		foreach (string name in new[] { "zombie2", "zombie1" })
 		{
 			TPSA_AI_ZombieBehaviour zombie = Zombie(name);
 			zombie.ReceiveDamage(Shot(zombie, 100));
