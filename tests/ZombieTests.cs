@@ -102,8 +102,10 @@ public class ZombieTests
 	{
 		Game.Start(1);
 		Game.Frames(1);
-		Zombie("zombie2").ReceiveDamage(Shot(Zombie("zombie2"), 100));
-		Game.Run("frames 901", "anim zombie2 Wounded 0 0", "frames 1");
+		TPSA_AI_ZombieBehaviour armoured = Zombie("zombie2");
+		armoured.ReceiveDamage(Shot(armoured, 100));
+		Game.Frames(15 * 60 + 1);
+		Game.Run("anim zombie2 Wounded 0 0", "frames 1");
 		foreach (string name in new[] { "zombie2", "zombie1" })
 		{
 			TPSA_AI_ZombieBehaviour zombie = Zombie(name);
