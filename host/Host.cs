@@ -67,7 +67,7 @@ public static class Host
 					bool isKey = Enum.TryParse(a[1], out key);
 					if (a[0] == "hold") { if (isKey) { Input.held.Add(key); } else { Input.buttons.Add(a[1]); } }
 					else if (isKey) { Input.held.Remove(key); }
-					else { Input.buttons.Remove(a[1]); }
+					else if (Input.buttons.Remove(a[1])) { Input.buttonsUp.Add(a[1]); }
 					return a[1] + (a[0] == "hold" ? " held" : " freed");
 				case "axis":
 					string axis = string.Join(" ", a.Skip(1).Take(a.Length - 2));

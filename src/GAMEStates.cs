@@ -66,8 +66,8 @@ public class GAMEStates : MonoBehaviour {
             Time.timeScale = 1;
         }
 
-        // Escape toggles pause while no result panel shows. Visible buttons mean play is running.
-        if (Input.GetKeyDown(KeyCode.Escape) && !failed.activeSelf && !complete.activeSelf)
+        // Escape toggles pause until an outcome comes. Visible buttons mean play is running.
+        if (Input.GetKeyDown(KeyCode.Escape) && counter1 == 0 && !failed.activeSelf && !complete.activeSelf)
         {
             if (butttons.activeSelf)
             {

@@ -186,7 +186,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 					}
 					// The Attack bool is still set only on the first frame in this state, so the
 					// sound plays once per swing.
-					if (this.HitAudio != null && this.animator.GetBool("Attack"))
+					if (this.AttackAudio != null && this.animator.GetBool("Attack"))
 					{
 						this.Mounth.PlayOneShot(this.AttackAudio, 1f);
 					}
@@ -199,7 +199,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 				}
 				if (this.currentStateInfoTag(0) == TPSA_AI_ZombieBehaviour.ScreamHashTag)
 				{
-					if (this.HitAudio != null && this.animator.GetBool("Scream"))
+					if (this.ScreamAudio != null && this.animator.GetBool("Scream"))
 					{
 						this.Mounth.PlayOneShot(this.ScreamAudio, 1f);
 					}
@@ -211,10 +211,13 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 				// noticed, the hit switches straight to scream and chase.
 				if (this.currentStateInfoTag(2) == TPSA_AI_ZombieBehaviour.HitHashTag)
 				{
-					if (this.HitAudio != null && this.animator.GetBool("GetHit"))
+					if (this.animator.GetBool("GetHit"))
 					{
 						this.checkScream = true;
-						this.Mounth.PlayOneShot(this.HitAudio, 1f);
+						if (this.HitAudio != null)
+						{
+							this.Mounth.PlayOneShot(this.HitAudio, 1f);
+						}
 					}
 					this.animator.SetBool("GetHit", false);
 					if (this.activateScreamAndFollow)
@@ -392,6 +395,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 						this.agent.speed = this.WalkSpeed;
 						if (!this.isWounded)
 						{
+							this.agent.Resume();
 							this.MoveToTarget();
 						}
 					}
@@ -406,6 +410,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 					this.agent.speed = this.RunSpeed;
 					if (!this.isWounded)
 					{
+						this.agent.Resume();
 						this.MoveToTarget();
 					}
 				}
@@ -639,7 +644,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 					collider.enabled = false;
 				}
 			}
-			if (this.HitAudio != null)
+			if (this.DieAudio != null)
 			{
 				this.Mounth.PlayOneShot(this.DieAudio, 1f);
 			}

@@ -339,7 +339,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		if (target.OnTouchPress () || Input.GetButton ("Fire2")) {
 			// Aiming needs a weapon, solid footing, and no roll, cover, vault or heal on layers 0
 			// and 2. Otherwise aimHandled stays false and the previous aim state stays until the
-			// touch is released.
+			// touch or Fire2 is released.
 			if (WeaponId > 0 && !wasFalling && IsGrounded && !isPassingOver && !IsInCover && currentStateInfoTag (0) != RollHashTag && !isRolling && currentStateInfoTag (2) != HealHashTag && currentStateInfoTag (0) != CoverHashTag) {
 				if (Input.GetKeyDown (KeyCode.C) ) {
 					IsCrouched = !IsCrouched;		
@@ -371,7 +371,7 @@ public class TPSA_PlayerController : MonoBehaviour
 
 		}
 		if (!aimHandled) {
-			if (target.OnTouchRelease()) {
+			if (target.OnTouchRelease() || Input.GetButtonUp ("Fire2")) {
 				print ("a");
 				IsCrouched = false;
 			IsAimed = false;
@@ -491,6 +491,7 @@ public class TPSA_PlayerController : MonoBehaviour
 			Cover ();
 		}
 		
+		bool wasInCover = IsInCover;
 		if (IsInCover) {
 			// At a cover edge, W steps out and Space evades to the side, with the side taken from
 			// horizontal input.
@@ -520,7 +521,7 @@ public class TPSA_PlayerController : MonoBehaviour
 			Heal ();
 		}
 		
-		if (Input.GetKeyDown (KeyCode.Space) && canInteract ()) {
+		if (Input.GetKeyDown (KeyCode.Space) && canInteract () && !wasInCover) {
 			Roll ();
 		}
 		if (!IsAimed) {

@@ -90,6 +90,7 @@ public class ActionTests
 		Game.Press(KeyCode.Space);
 		Assert.False(Game.Anim.GetBool("InCover"));
 		Assert.Equal(-1, Game.Anim.GetInteger("EvadeSide"));
+		Assert.False(Game.Anim.GetBool("Roll"));
 	}
 
 	[Fact]

@@ -12,6 +12,9 @@ public class WeaponTests
 		Assert.True(Game.Anim.GetBool("Aim"));
 		Assert.True(Game.Player.PCamera.IsAimed);
 		Assert.True(Game.Player.AimController.Active);
+		Game.Run("free Fire2", "frames 1");
+		Assert.False(Game.Anim.GetBool("Aim"));
+		Game.Run("hold Fire2", "frames 1");
 		Game.Run("key Alpha2", "frames 2");
 		Assert.False(Game.Player.IsAimed);
 		Assert.False(Game.Player.IsHoldingGrenade);

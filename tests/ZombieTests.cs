@@ -62,6 +62,10 @@ public class ZombieTests
 		Assert.True(animator.GetBool("Attack"));
 		Game.Run("anim zombie1 Attack 0 0.5", "frames 1");
 		Assert.Equal(60f, Game.Player.Health);
+		Game.Run("anim zombie1 Idle 0 0");
+		Game.Place(0, -10, 0);
+		Game.Frames(660);
+		Assert.True(zombie.transform.position.z < 0f);
 	}
 
 	[Fact]

@@ -96,13 +96,15 @@ namespace UnityEngine
 		public float speed = 3.5f, stoppingDistance;
 		public bool updatePosition = true, updateRotation = true;
 		public Vector3 destination;
-		bool hasPath;
+		bool hasPath, isStopped;
 
 		public bool pathPending => false;
 		public float remainingDistance => hasPath ? Vector3.Distance(transform.position, destination) : 0f;
-		public Vector3 desiredVelocity => remainingDistance > stoppingDistance ? (destination - transform.position).normalized * speed : Vector3.zero;
+		public Vector3 desiredVelocity => !isStopped && remainingDistance > stoppingDistance ? (destination - transform.position).normalized * speed : Vector3.zero;
 		public bool SetDestination(Vector3 target) { destination = target; hasPath = true; return true; }
-		public void Stop() { hasPath = false; }
+		/// <summary>Halts on the current path; only Resume moves the agent again.</summary>
+		public void Stop() { isStopped = true; }
+		public void Resume() { isStopped = false; }
 
 		void Update()
 		{

@@ -246,7 +246,7 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		public static readonly HashSet<string> buttons = new HashSet<string>();
+		public static readonly HashSet<string> buttons = new HashSet<string>(), buttonsUp = new HashSet<string>();
 		public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		public static readonly List<Touch> touchList = new List<Touch>();
 		public static Vector3 mousePosition;
@@ -254,6 +254,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
 		public static bool GetKey(KeyCode key) => held.Contains(key) || down.Contains(key);
 		public static bool GetButton(string name) => buttons.Contains(name);
+		public static bool GetButtonUp(string name) => buttonsUp.Contains(name);
 		public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
 		public static bool GetMouseButtonDown(int button) => down.Contains(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => up.Contains(KeyCode.Mouse0 + button);
@@ -261,7 +262,7 @@ namespace UnityEngine
 
 		internal static void Clear()
 		{
-			held.Clear(); down.Clear(); up.Clear(); buttons.Clear(); axes.Clear(); touchList.Clear();
+			held.Clear(); down.Clear(); up.Clear(); buttons.Clear(); buttonsUp.Clear(); axes.Clear(); touchList.Clear();
 			mousePosition = Vector3.zero;
 		}
 
@@ -269,6 +270,7 @@ namespace UnityEngine
 		{
 			down.Clear();
 			up.Clear();
+			buttonsUp.Clear();
 			touchList.RemoveAll(t => t.phase == TouchPhase.Ended);
 			for (int i = 0; i < touchList.Count; i++)
 			{
