@@ -395,7 +395,6 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 						this.agent.speed = this.WalkSpeed;
 						if (!this.isWounded)
 						{
-							this.agent.Resume();
 							this.MoveToTarget();
 						}
 					}
@@ -410,7 +409,6 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 					this.agent.speed = this.RunSpeed;
 					if (!this.isWounded)
 					{
-						this.agent.Resume();
 						this.MoveToTarget();
 					}
 				}
@@ -472,6 +470,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 		// Chases AttackTarget, not targetPosition. Does nothing while AttackTarget is unset.
 		if (this.AttackTarget != null)
 		{
+			this.agent.Resume();
 			this.agent.SetDestination(this.AttackTarget.position);
 		}
 	}
