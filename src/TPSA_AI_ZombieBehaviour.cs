@@ -170,8 +170,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 				// Attack() deals no damage before that point.
 				if (this.currentStateInfoTag(0) == TPSA_AI_ZombieBehaviour.AttackHashTag)
 				{
-					float num = this.currentAnimationTime(0);
-					if (num > 0.01f)
+					if (this.currentAnimationTime(0) > 0.01f)
 					{
 						this.isAttacking = true;
 					}
@@ -246,8 +245,8 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 				{
 					// The int overload excludes the maximum, giving 0..8. Three of nine values
 					// scream, a 1 in 3 chance. After one scream this never runs again.
-					int num2 = UnityEngine.Random.Range(0, 9);
-					if (num2 == 0 || num2 == 4 || num2 == 8)
+					int roll = UnityEngine.Random.Range(0, 9);
+					if (roll == 0 || roll == 4 || roll == 8)
 					{
 						this.animator.SetBool("Scream", true);
 					}
@@ -281,22 +280,19 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 		}
 		else
 		{
-			float magnitude = this.agent.desiredVelocity.magnitude;
-			this.CurrentSpeed = magnitude;
+			this.CurrentSpeed = this.agent.desiredVelocity.magnitude;
 			this.animator.SetFloat("Speed", this.CurrentSpeed, 0.2f, Time.deltaTime);
 		}
 	}
 
 	private int currentStateInfoTag(int layer)
 	{
-		int tagHash = this.animator.GetCurrentAnimatorStateInfo(layer).tagHash;
-		return tagHash;
+		return this.animator.GetCurrentAnimatorStateInfo(layer).tagHash;
 	}
 
 	private float currentAnimationTime(int layer)
 	{
-		float normalizedTime = this.animator.GetCurrentAnimatorStateInfo(layer).normalizedTime;
-		return normalizedTime;
+		return this.animator.GetCurrentAnimatorStateInfo(layer).normalizedTime;
 	}
 
 	private bool AgentDone()
@@ -313,7 +309,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 	{
 		// Counts Player-tagged eye hits this frame. When there are several, targetInSight ends on
 		// the last one.
-		int num = 0;
+		int hitsInPerson = 0;
 		this.targetInSight = null;
 		if (this.Eyes != null)
 		{
@@ -323,7 +319,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 				{
 					if (raycastHit.collider && raycastHit.collider.tag == "Player")
 					{
-						num++;
+						hitsInPerson++;
 						this.targetInSight = raycastHit.transform;
 						this.targetPosition = this.targetInSight.position;
 					}
@@ -345,7 +341,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 			this.status = TPSA_AI_ZombieBehaviour.Status.Following;
 		}
 		// Only the side effect is used: it sets goFindPlayer when the player is seen or heard.
-		this.TargetIsInSight(num);
+		this.TargetIsInSight(hitsInPerson);
 		if (this.status == TPSA_AI_ZombieBehaviour.Status.Idle)
 		{
 			this.agent.speed = this.WalkSpeed;
@@ -358,16 +354,16 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 		else if (this.status == TPSA_AI_ZombieBehaviour.Status.Following)
 		{
 			this.agent.speed = this.RunSpeed;
-			float num2 = Vector3.Distance(this.targetPosition, this.SelfTransform.position);
+			float distance = Vector3.Distance(this.targetPosition, this.SelfTransform.position);
 			// A dot above 0.9 means the target is within about 26 degrees of straight ahead.
-			float num3 = Vector3.Dot(this.SelfTransform.forward, (this.targetPosition - this.SelfTransform.position).normalized);
-			if (num2 <= this.AttackDistance)
+			float facing = Vector3.Dot(this.SelfTransform.forward, (this.targetPosition - this.SelfTransform.position).normalized);
+			if (distance <= this.AttackDistance)
 			{
 				if (!this.isWounded)
 				{
 					this.RotateTowards();
 				}
-				if (num3 > 0.9f && this.idleAfterAttackTimeCounter <= 0f)
+				if (facing > 0.9f && this.idleAfterAttackTimeCounter <= 0f)
 				{
 					this.animator.SetBool("Block", false);
 					this.animator.SetBool("Attack", true);
@@ -491,10 +487,9 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 
 	private void RotateTowards()
 	{
-		Vector3 normalized = (this.targetPosition - this.SelfTransform.position).normalized;
-		Quaternion quaternion = Quaternion.LookRotation(normalized);
+		Quaternion rotation = Quaternion.LookRotation((this.targetPosition - this.SelfTransform.position).normalized);
 		// Turns about 3% of the remaining angle per frame at 60 fps.
-		this.SelfTransform.rotation = Quaternion.Slerp(this.SelfTransform.rotation, quaternion, Time.deltaTime * 2f);
+		this.SelfTransform.rotation = Quaternion.Slerp(this.SelfTransform.rotation, rotation, Time.deltaTime * 2f);
 	}
 
 	/// <summary>
@@ -507,19 +502,18 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 		{
 			return;
 		}
-		TPSA_PlayerController component = pl.GetComponent<TPSA_PlayerController>();
-		if (component != null)
+		TPSA_PlayerController player = pl.GetComponent<TPSA_PlayerController>();
+		if (player != null)
 		{
-			TPSA_Damage tpsa_Damage = new TPSA_Damage();
-			tpsa_Damage.hit = default(RaycastHit);
-			tpsa_Damage.collider = pl.GetComponent<Collider>();
-			tpsa_Damage.ray = new Ray(this.SelfTransform.position, this.SelfTransform.forward);
-			tpsa_Damage.Damage = this.Damage;
-			tpsa_Damage.Power = 0f;
-			component.SendMessageUpwards("ReceiveDamage", tpsa_Damage, SendMessageOptions.DontRequireReceiver);
+			TPSA_Damage damage = new TPSA_Damage();
+			damage.hit = default(RaycastHit);
+			damage.collider = pl.GetComponent<Collider>();
+			damage.ray = new Ray(this.SelfTransform.position, this.SelfTransform.forward);
+			damage.Damage = this.Damage;
+			damage.Power = 0f;
+			player.SendMessageUpwards("ReceiveDamage", damage, SendMessageOptions.DontRequireReceiver);
 			this.hitPlayer = true;
 		}
-		component = null;
 	}
 
 	/// <summary>
@@ -531,7 +525,7 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 		if (!this.animator.GetBool("Block") && this.SawOrHeardTarget && !this.IsDead && !this.isWounded)
 		{
 			this.animator.SetBool("Block", true);
-			base.StartCoroutine(this.WaitProjectHead());
+			base.StartCoroutine(this.WaitProtectHead());
 		}
 		else if (this.animator.GetBool("Block"))
 		{
@@ -584,10 +578,8 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 			direction += UnityEngine.Random.insideUnitSphere * 0.2f;
 			direction.y = 0f;
 			direction = direction.normalized;
-			float x = direction.z;
-			float y = direction.x;
-			this.animator.SetFloat("Hit_y", y);
-			this.animator.SetFloat("Hit_x", x);
+			this.animator.SetFloat("Hit_y", direction.x);
+			this.animator.SetFloat("Hit_x", direction.z);
 			this.animator.SetBool("GetHit", true);
 			// Only a first hit before the target is noticed triggers scream and follow.
 			if (this.howManyDamages == 1 && !this.SawOrHeardTarget)
@@ -611,14 +603,12 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 	{
 		yield return new WaitForSeconds(15f);
 		this.animator.SetBool("Recovered", true);
-		yield break;
 	}
 
-	private IEnumerator WaitProjectHead()
+	private IEnumerator WaitProtectHead()
 	{
 		yield return new WaitForSeconds(10f);
 		this.animator.SetBool("Block", false);
-		yield break;
 	}
 
 	public void Die()
@@ -636,10 +626,8 @@ public class TPSA_AI_ZombieBehaviour : MonoBehaviour
 			this.animator.SetBool("Die", true);
 			if (this.Colliders.Length > 0)
 			{
-				Collider[] colliders = this.Colliders;
-				for (int i = 0; i < colliders.Length; i++)
+				foreach (Collider collider in this.Colliders)
 				{
-					Collider collider = colliders[i];
 					collider.enabled = false;
 				}
 			}
