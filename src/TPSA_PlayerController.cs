@@ -208,8 +208,7 @@ public class TPSA_PlayerController : MonoBehaviour
 	{
 		// Sweeps a capsule of radius 0.22 from the collider centre to 0.98 below its bottom,
 		// against WalkableLayer only, so small drops and slopes still count as ground.
-		bool foundGround = Physics.CheckCapsule (PCollider.bounds.center, new Vector3 (PCollider.bounds.center.x, PCollider.bounds.min.y - (0.98f), PCollider.bounds.center.z), 0.22f, WalkableLayer);
-		return foundGround;
+		return Physics.CheckCapsule (PCollider.bounds.center, new Vector3 (PCollider.bounds.center.x, PCollider.bounds.min.y - 0.98f, PCollider.bounds.center.z), 0.22f, WalkableLayer);
 	}
 		
 	void setPlayerPoints() {
@@ -257,8 +256,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		if (processCharRotation) {
 			// Yaw follows the camera's AimX scaled by -0.8. The rotation is skipped while cover, a
 			// vault or uncovering owns the facing direction.
-			Vector3 rot = new Vector3 (0f, (cameraX * -0.8f), 0f);
-			PTransform.localEulerAngles = rot;
+			PTransform.localEulerAngles = new Vector3 (0f, cameraX * -0.8f, 0f);
 		}
 	}
 	void ApplySpeed() {
@@ -559,15 +557,15 @@ public class TPSA_PlayerController : MonoBehaviour
 		if (!IsInCover) { return; }
 		wasUncovering = true;
 		IsInCover = false;
-		int tmpSide = 0;
-		if (Evade == true) {
+		int evadeSide = 0;
+		if (Evade) {
 			if (CurrentHorizontalSpeed > 0.1f) {
-				tmpSide = 1;
+				evadeSide = 1;
 			} else if (CurrentHorizontalSpeed < -0.1f) {
-				tmpSide = -1;
+				evadeSide = -1;
 			}
 		}
-		PAnimator.SetInteger ("EvadeSide", tmpSide);
+		PAnimator.SetInteger ("EvadeSide", evadeSide);
 		PAnimator.SetBool ("InCover", false);
 	}
 		
@@ -662,7 +660,6 @@ public class TPSA_PlayerController : MonoBehaviour
 			dir.Normalize ();
 			float dist = Vector3.Distance (lastPos, startpos);
 			RaycastHit hit;
-			hit = new RaycastHit ();
 			if (Physics.Raycast (startpos, dir, out hit, dist)) {
 				PredictionLine.SetPosition (i, hit.point);
 				//check if the raycast has hit something, and then chop off the remainder of the line renderer
@@ -676,8 +673,7 @@ public class TPSA_PlayerController : MonoBehaviour
 		
 	Vector3 GetTargetPosition() {
 		// Raises the aim target by 1.8 in y only, so the target point stays above the aimed point.
-		Vector3 transformTarget = new Vector3(PCamera.AimTarget.position.x, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z);
-		return transformTarget;
+		return new Vector3(PCamera.AimTarget.position.x, PCamera.AimTarget.position.y + 1.8f, PCamera.AimTarget.position.z);
 	}
 		
 	Vector3 GetTrajectoryPoint(Vector3 startingPosition, Vector3 initialVelocity, float timestep, float lob, Vector3 gravity) {
@@ -695,19 +691,17 @@ public class TPSA_PlayerController : MonoBehaviour
 		float physicsTimestep = Time.fixedDeltaTime;
 		// One second counted in physics steps, rounded up so a fixed step that does not divide a
 		// second evenly still gives a whole number of steps.
-		float airTime = Mathf.Ceil((1 / physicsTimestep));
+		float airTime = Mathf.Ceil(1 / physicsTimestep);
 		float lobTime = lob * airTime;
 		Vector3 stepGravity = physicsTimestep * physicsTimestep * gravity;
 
-		Vector3 lhs = startingPosition;
-		Vector3 rhs = targetPosition;
 		// Solves start + t*v + (t*t + t)*g/2 = target for v, with t counted in physics steps; this
 		// is the inverse of GetTrajectoryPoint, so the preview line ends at the target.
-		Vector3 projectileXZVel = (lhs + ((lobTime * lobTime + lobTime) * stepGravity) / 2f - rhs) * (-1f) / lobTime;
+		Vector3 velocity = (startingPosition + ((lobTime * lobTime + lobTime) * stepGravity) / 2f - targetPosition) * (-1f) / lobTime;
 		// Converts the per-step displacement into a per-second velocity. At the 0.02 s default
 		// fixed step, airTime is 50 steps, and lob 0.75 gives a flight of 37.5 steps, or 0.75 s.
-		projectileXZVel /= physicsTimestep;
-		return projectileXZVel;
+		velocity /= physicsTimestep;
+		return velocity;
 	}
 		
 	void Roll() {
@@ -759,45 +753,39 @@ public class TPSA_PlayerController : MonoBehaviour
 		float objectHeight = PTransform.lossyScale.y;
 		float halfObjectHeight = objectHeight / 2;
 		setPlayerPoints ();
-		Vector3 pTop2 = pTop;
-		Vector3 pDown2 = pDown;
-		Vector3 pMiddle2 = pMiddle;
 		// A low ray must hit a TPSA_JumpObject within 1 unit. The middle and top rays then choose:
 		// JumpOver or StepUp when the middle is clear, and JumpWall when only the top is clear.
-		if (Physics.Raycast (pDown2, PTransform.forward, out hit, reachDistance)) {
+		if (Physics.Raycast (pDown, PTransform.forward, out hit, reachDistance)) {
 			if (hit.collider == null) { return false; }
 			Vector3 lowNormal = hit.normal;
 
 			TPSA_JumpObject obj = hit.transform.GetComponent<TPSA_JumpObject> ();
 			if (obj == null) { return false; }
-			string objectJumpType;
-			objectJumpType = System.Enum.GetName (typeof(TPSA_Jump.Type), obj.JumpType);
-			obj = null;
+			string objectJumpType = System.Enum.GetName (typeof(TPSA_Jump.Type), obj.JumpType);
 
 			if (objectJumpType.Length > 1) {
-				Transform tmpT = hit.transform;
-				float tmpHighT = tmpT.lossyScale.y / 2;
+				float halfObstacleHeight = hit.transform.lossyScale.y / 2;
 				// Target height is the player's position plus half the player's scale minus half
 				// the obstacle's scale, plus an extra lift per jump type.
-				jumpHeight = halfObjectHeight - tmpHighT;
+				jumpHeight = halfObjectHeight - halfObstacleHeight;
 				jumpHeight = PTransform.position.y + jumpHeight;
 				jumpType = objectJumpType;
 			
-				bool middleTopCheck = Physics.Raycast (pMiddle2, PTransform.forward, out hit, reachDistance);
-				if (!middleTopCheck && jumpType == "JumpOver") {
+				bool middleCheck = Physics.Raycast (pMiddle, PTransform.forward, out hit, reachDistance);
+				if (!middleCheck && jumpType == "JumpOver") {
 					jumpHeight += 0.8f;
 					// A missed ray leaves hit at its default, so the facing comes from the low ray's
 					// normal, kept above.
 					PTransform.forward = -lowNormal;
 					return true;
-				} else if (!middleTopCheck && jumpType == "StepUp") {
+				} else if (!middleCheck && jumpType == "StepUp") {
 					jumpHeight += 0.2f;
 					PTransform.forward = -lowNormal;
 					return true;
 				}
 							
-				bool upTopCheck = Physics.Raycast (pTop2, PTransform.forward, out hit, reachDistance);
-				if(!upTopCheck && middleTopCheck && jumpType == "JumpWall"){
+				bool topCheck = Physics.Raycast (pTop, PTransform.forward, out hit, reachDistance);
+				if(!topCheck && middleCheck && jumpType == "JumpWall"){
 					PTransform.forward = -lowNormal;
 					return true;
 				}
@@ -826,12 +814,11 @@ public class TPSA_PlayerController : MonoBehaviour
 	}
 		
 	void ApplyJumpHeight() {
-		float height = jumpHeight;
 		float animationtime = currentAnimationTime (0);
 		// The character is pulled toward the jump height only during the first 10% of the clip, at
 		// 9% per frame.
 		if (animationtime > 0 && animationtime < 0.1f) {
-			Vector3 newPos = new Vector3 (PTransform.position.x, height, PTransform.position.z);
+			Vector3 newPos = new Vector3 (PTransform.position.x, jumpHeight, PTransform.position.z);
 			PTransform.position = Vector3.Lerp (PTransform.position, newPos, 0.09f);
 		}
 	}
@@ -979,13 +966,11 @@ public class TPSA_PlayerController : MonoBehaviour
 	}
 
 	int currentStateInfoTag(int layer) {
-		int currentTag = PAnimator.GetCurrentAnimatorStateInfo (layer).tagHash;
-		return currentTag;
+		return PAnimator.GetCurrentAnimatorStateInfo (layer).tagHash;
 	}
 		
 	float currentAnimationTime(int layer) {
-		float currentTime = PAnimator.GetCurrentAnimatorStateInfo (layer).normalizedTime;
-		return currentTime;
+		return PAnimator.GetCurrentAnimatorStateInfo (layer).normalizedTime;
 	}
 		
 	public void HitEnemyWithMelee(GameObject gm, RaycastHit hit) {
@@ -1009,13 +994,11 @@ public class TPSA_PlayerController : MonoBehaviour
 				hitdir = hitdir.normalized;
 				// Only the front or back component decides hitSide. A small random jitter breaks
 				// ties, and a value of exactly 0 stays 1.
-				float directionDegree = hitdir.z;
-				
 				int hitSide = 1;
-				if (directionDegree > 0) {
+				if (hitdir.z > 0) {
 					hitSide = 1;
 				}
-				if (directionDegree < 0) {
+				if (hitdir.z < 0) {
 					hitSide = -1;
 				}
 
@@ -1053,8 +1036,8 @@ public class TPSA_PlayerController : MonoBehaviour
 		void Die() {
 			if (!IsDead) {
 				IsDead = true;
-				GameObject tmpRagDoll = Instantiate (RagDoll, PTransform.position, PTransform.rotation) as GameObject;
-				Transform[] ragDollTransform = tmpRagDoll.GetComponentsInChildren<Transform> ();
+				GameObject ragDoll = Instantiate (RagDoll, PTransform.position, PTransform.rotation) as GameObject;
+				Transform[] ragDollTransform = ragDoll.GetComponentsInChildren<Transform> ();
 				Transform[] currentTransform = PTransform.GetComponentsInChildren<Transform> ();
 				// Copies the pose onto the ragdoll by matching bone names; the first match wins
 				// when names repeat.
