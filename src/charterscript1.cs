@@ -17,9 +17,9 @@ public class charterscript1 : MonoBehaviour
 	/// </summary>
 	private void Update()
 	{
-		Vector3 vector = base.transform.TransformDirection(Vector3.forward);
-		Debug.DrawRay(base.transform.position + base.transform.up * 0.5f, vector, Color.red);
-		if (Physics.Raycast(base.transform.position + base.transform.up * 0.5f, vector, out this.hit, 5f))
+		Vector3 forward = base.transform.TransformDirection(Vector3.forward);
+		Debug.DrawRay(base.transform.position + base.transform.up * 0.5f, forward, Color.red);
+		if (Physics.Raycast(base.transform.position + base.transform.up * 0.5f, forward, out this.hit, 5f))
 		{
 			print(this.hit.collider.name);
 			if (this.hit.collider.name == "soldier")
